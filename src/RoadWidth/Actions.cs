@@ -210,8 +210,8 @@ namespace roadwidth
                 }
                 else if (vertices.Count > 2)
                 {
+                    picket += step;
                     if(GetWidth(lineSegment, edgeSegments, stepMod, out widthSegment, out planeNormal)){
-                        picket += step;
                         CreateResult(widthSegment, picket, textSize0, dimension0, planeNormal);
                     }                    
 
@@ -228,9 +228,9 @@ namespace roadwidth
                     {
                         
                         {
+                            picket += step;
                             if (GetWidth(lineSegment, edgeSegments, stepMod, out widthSegment, out planeNormal))
                             {
-                                picket += step;
                                 CreateResult(widthSegment, picket, textSize0, dimension0, planeNormal);
                             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Bentley.MstnPlatformNET;
 using Xunit;
@@ -40,6 +41,11 @@ namespace roadwidth.Tests
             return output;
         }
 
+        static string Texts(StringWriter output)
+        {
+            return string.Join(" ", Regex.Matches(output.ToString(), "add Text \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
         [Fact]
         public void MdlLoadOpensTheDialog()
         {
@@ -52,6 +58,59 @@ namespace roadwidth.Tests
         {
             Ok("10", "2", "3D");
             Assert.Equal("ClickControl", Host.ActiveTool.GetType().Name);
+        }
+
+        [Fact]
+        public void DrawsWidthsAndStationsAlongTheAxis()
+        {
+            StringWriter output = Ok("10", "2", "2D");
+            Host.KeyIn("lv=Road");
+            Host.KeyIn("co=3");
+            Host.KeyIn("wt=2");
+            Host.KeyIn("lc=2");
+            Host.KeyIn("xy=10,0");
+            Host.KeyIn("xy=31,10");
+            Host.KeyIn("xy=0,0");
+            Assert.Contains("hilite Line String 0,0,0 25,0,0 25,30,0", output.ToString());
+            Assert.Contains("hilite Complex Chain 0,-6,8 31,-6,8 | 31,-6,8 31,30,8", output.ToString());
+            Assert.Contains("add Line 25,5,0 31,5,8 level Road color 3 weight 2 style 2", output.ToString());
+            Assert.Contains("add Text \"+30.00\" at 31.4,5,8.5333 height 2 width 2", output.ToString());
+            Assert.Equal("6.00 +0.00 6.00 +10.00 6.00 +20.00 6.00 +30.00 6.00 +40.00 6.00 +50.00", Texts(output));
+        }
+
+        [Fact]
+        public void WidthIn3DIsTheTrueLength()
+        {
+            StringWriter output = Ok("25", "2", "3D");
+            Host.KeyIn("xy=10,0");
+            Host.KeyIn("xy=31,10");
+            Host.KeyIn("xy=0,0");
+            Assert.Equal("10.00 +0.00 10.00 +25.00 10.00 +50.00", Texts(output));
+        }
+
+        [Fact]
+        public void ResetUnpicksTheEdgeThenTheAxis()
+        {
+            StringWriter output = Ok("25", "2", "2D");
+            Host.KeyIn("xy=10,0");
+            Host.KeyIn("xy=31,10");
+            Host.KeyIn("reset");
+            Host.KeyIn("reset");
+            Assert.EndsWith("unhilite Complex Chain 0,-6,8 31,-6,8 | 31,-6,8 31,30,8\nunhilite Line String 0,0,0 25,0,0 25,30,0\n", output.ToString().Replace("\r", ""));
+            Host.KeyIn("xy=31,10");
+            Host.KeyIn("xy=10,0");
+            Host.KeyIn("xy=0,0");
+            Assert.Contains("add Line 31,13,8 25,13,0 ", output.ToString());
+        }
+
+        [Fact]
+        public void StationWithoutCrossingKeepsTheNumbering()
+        {
+            StringWriter output = Ok("10", "2", "2D");
+            Host.KeyIn("xy=10,0");
+            Host.KeyIn("xy=19,4");
+            Host.KeyIn("xy=0,0");
+            Assert.Equal("4.00 +20.00", Texts(output));
         }
     }
 }
