@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Bentley.DgnPlatformNET;
 using Bentley.DgnPlatformNET.Elements;
 using Bentley.GeometryNET;
@@ -24,6 +25,7 @@ namespace Bentley.MstnPlatformNET
 
         static Control ui;
         static readonly List<string> loaded = new List<string>();
+        static readonly Dictionary<string, MethodInfo> keyins = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
 
         [STAThread]
         public static void Main(string[] args)
@@ -105,6 +107,7 @@ namespace Bentley.MstnPlatformNET
         {
             string command = keyin.ToLowerInvariant();
             string value = keyin.Substring(keyin.IndexOf('=') + 1);
+            string addInKeyin = keyins.Keys.FirstOrDefault(k => (command + " ").StartsWith(k.ToLowerInvariant() + " "));
             if (command.StartsWith("mdl load "))
             {
                 Load(keyin.Substring(9).Trim());
@@ -133,6 +136,10 @@ namespace Bentley.MstnPlatformNET
             {
                 Settings.LineStyleName = value;
             }
+            else if (addInKeyin != null)
+            {
+                keyins[addInKeyin].Invoke(null, new object[] { keyin.Substring(addInKeyin.Length).Trim() });
+            }
             else
             {
                 Show("Unknown command: " + keyin);
@@ -153,6 +160,7 @@ namespace Bentley.MstnPlatformNET
                 return;
             }
             loaded.Add(taskId.ToLowerInvariant());
+            AddInResources.ReadKeyins(type.Assembly, keyins);
             AddIn addIn = (AddIn)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { IntPtr.Zero }, null);
             addIn.Start(new string[0]);
         }
@@ -166,7 +174,8 @@ namespace Bentley.MstnPlatformNET
 
 namespace Bentley.ResourceManagement
 {
-    // Finds an add-in's assembly, named as it is loaded, and in it the AddIn class with that MdlTaskID.
+    // Finds an add-in's assembly, named as it is loaded, and in it the AddIn class with that MdlTaskID;
+    // reads the key-in table the add-in embeds as CommandTable.xml.
     public static class AddInResources
     {
         public static Type FindAddIn(string taskId, string folder)
@@ -174,6 +183,23 @@ namespace Bentley.ResourceManagement
             string file = Directory.GetFiles(folder, "*.dll").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(taskId, StringComparison.OrdinalIgnoreCase));
             return file == null ? null : Assembly.LoadFrom(file).GetTypes()
                 .FirstOrDefault(t => taskId.Equals(t.GetCustomAttribute<Bentley.MstnPlatformNET.AddInAttribute>()?.MdlTaskID, StringComparison.OrdinalIgnoreCase));
+        }
+
+        // Each KeyinHandler's key-in, with the static method its Function names.
+        public static void ReadKeyins(Assembly assembly, IDictionary<string, MethodInfo> keyins)
+        {
+            Stream table = assembly.GetManifestResourceStream("CommandTable.xml");
+            if (table == null)
+            {
+                return;
+            }
+            foreach (XElement handler in XDocument.Load(table).Descendants().Where(e => e.Name.LocalName == "KeyinHandler"))
+            {
+                string function = (string)handler.Attribute("Function");
+                int dot = function.LastIndexOf('.');
+                keyins[(string)handler.Attribute("Keyin")] = assembly.GetType(function.Substring(0, dot))
+                    .GetMethod(function.Substring(dot + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            }
         }
     }
 }

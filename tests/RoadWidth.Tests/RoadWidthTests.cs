@@ -112,5 +112,17 @@ namespace roadwidth.Tests
             Host.KeyIn("xy=0,0");
             Assert.Equal("4.00 +20.00", Texts(output));
         }
+
+        [Fact]
+        public void RoadwidthDialogKeyinReopensOneDialog()
+        {
+            Load();
+            Host.Do(() => Application.OpenForms["MS_RoadWidth"].Close());
+            Assert.Equal(0, Dialogs());
+            Host.KeyIn("roadwidth dialog");
+            Assert.Equal(1, Dialogs());
+            Host.KeyIn("ROADWIDTH DIALOG");
+            Assert.Equal(1, Dialogs());
+        }
     }
 }
