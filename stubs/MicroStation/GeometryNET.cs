@@ -19,7 +19,7 @@ namespace Bentley.GeometryNET
     {
         public double X, Y, Z;
 
-        public DVector3d(double x, double y, double z)
+        internal DVector3d(double x, double y, double z)
         {
             X = x; Y = y; Z = z;
         }
@@ -28,7 +28,7 @@ namespace Bentley.GeometryNET
         {
         }
 
-        public double Magnitude => Math.Sqrt(X * X + Y * Y + Z * Z);
+        internal double Magnitude => Math.Sqrt(X * X + Y * Y + Z * Z);
 
         public Angle AngleXY => Angle.FromRadians(Math.Atan2(Y, X));
 
@@ -76,7 +76,7 @@ namespace Bentley.GeometryNET
 
     public struct DPlane3d
     {
-        public DPoint3d Origin;
+        internal DPoint3d Origin;
 
         public DVector3d Normal;
 
@@ -116,13 +116,13 @@ namespace Bentley.GeometryNET
 
     public struct Angle
     {
-        public double Radians { get; private set; }
+        internal double Radians { get; private set; }
 
         public double Degrees => Radians * 180 / Math.PI;
 
         public static Angle PI => FromRadians(Math.PI);
 
-        public static Angle FromRadians(double radians)
+        internal static Angle FromRadians(double radians)
         {
             return new Angle { Radians = radians };
         }

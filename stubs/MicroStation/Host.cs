@@ -19,7 +19,7 @@ namespace Bentley.MstnPlatformNET
     public static class Host
     {
         // How far from an element, in master units and in plan, a data point still picks it.
-        public const double LocateTolerance = 1;
+        internal const double LocateTolerance = 1;
 
         public static DgnElementSetTool ActiveTool { get; internal set; }
 

@@ -41,6 +41,17 @@ namespace roadwidth.Tests
             return output;
         }
 
+        // Picks the sample's axis, then the edge at the given point, and accepts.
+        static StringWriter Draw(string step, string dimension, string edge, params string[] settings)
+        {
+            StringWriter output = Ok(step, "2", dimension);
+            foreach (string keyin in settings.Concat(new[] { "xy=10,0", "xy=" + edge, "xy=0,0" }))
+            {
+                Host.KeyIn(keyin);
+            }
+            return output;
+        }
+
         static string Texts(StringWriter output)
         {
             return string.Join(" ", Regex.Matches(output.ToString(), "add Text \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
@@ -63,14 +74,7 @@ namespace roadwidth.Tests
         [Fact]
         public void DrawsWidthsAndStationsAlongTheAxis()
         {
-            StringWriter output = Ok("10", "2", "2D");
-            Host.KeyIn("lv=Road");
-            Host.KeyIn("co=3");
-            Host.KeyIn("wt=2");
-            Host.KeyIn("lc=2");
-            Host.KeyIn("xy=10,0");
-            Host.KeyIn("xy=31,10");
-            Host.KeyIn("xy=0,0");
+            StringWriter output = Draw("10", "2D", "31,10", "lv=Road", "co=3", "wt=2", "lc=2");
             Assert.Contains("hilite Line String 0,0,0 25,0,0 25,30,0", output.ToString());
             Assert.Contains("hilite Complex Chain 0,-6,8 31,-6,8 | 31,-6,8 31,30,8", output.ToString());
             Assert.Contains("add Line 25,5,0 31,5,8 level Road color 3 weight 2 style 2", output.ToString());
@@ -81,10 +85,7 @@ namespace roadwidth.Tests
         [Fact]
         public void WidthIn3DIsTheTrueLength()
         {
-            StringWriter output = Ok("25", "2", "3D");
-            Host.KeyIn("xy=10,0");
-            Host.KeyIn("xy=31,10");
-            Host.KeyIn("xy=0,0");
+            StringWriter output = Draw("25", "3D", "31,10");
             Assert.Equal("10.00 +0.00 10.00 +25.00 10.00 +50.00", Texts(output));
         }
 
@@ -106,10 +107,7 @@ namespace roadwidth.Tests
         [Fact]
         public void StationWithoutCrossingKeepsTheNumbering()
         {
-            StringWriter output = Ok("10", "2", "2D");
-            Host.KeyIn("xy=10,0");
-            Host.KeyIn("xy=19,4");
-            Host.KeyIn("xy=0,0");
+            StringWriter output = Draw("10", "2D", "19,4");
             Assert.Equal("4.00 +20.00", Texts(output));
         }
 
