@@ -154,8 +154,6 @@ namespace roadwidth
 
         public static List<DPoint3d> GetVertices(Element element)
         {
-            DgnModel model = Session.Instance.GetActiveDgnModel();
-
             CurveVector curveVector = CurvePathQuery.ElementToCurveVector(element);
             List<DPoint3d> vertices = new List<DPoint3d>();
             List<DPoint3d> vert = new List<DPoint3d>();
@@ -269,30 +267,29 @@ namespace roadwidth
             Angle ang = planeNormal.AngleXY;
             Angle piPer2 = Angle.PI * -0.5;
 
-            DMatrix3d orientation = new DMatrix3d(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0);
-            orientation = DMatrix3d.XYRotation(ang + piPer2);
+            DMatrix3d orientation = DMatrix3d.XYRotation(ang + piPer2);
 
-            double num1 = (textSize/4)*Uor();
-            double num2 = (textSize/3)*Uor();
+            double widthTextOffset = (textSize/4)*Uor();
+            double stationTextOffset = (textSize/3)*Uor();
             double scaleParm;
-            DVector3d unitVector1;
+            DVector3d widthTextVector;
 
             
 
-            planeNormal.TryScaleToLength(num1, out unitVector1, out scaleParm);
+            planeNormal.TryScaleToLength(widthTextOffset, out widthTextVector, out scaleParm);
             
             
             DPoint3d textPoint1 = widthSegment.PointAtFraction(0.5);
-            textPoint1.X = textPoint1.X + unitVector1.X;
-            textPoint1.Y = textPoint1.Y + unitVector1.Y;
+            textPoint1.X = textPoint1.X + widthTextVector.X;
+            textPoint1.Y = textPoint1.Y + widthTextVector.Y;
 
 
-            DVector3d unitVector2;
+            DVector3d stationTextVector;
             DVector3d vector = new DVector3d(widthSegment.StartPoint, widthSegment.EndPoint);
 
-            vector.TryScaleToLength(num2, out unitVector2, out scaleParm);
+            vector.TryScaleToLength(stationTextOffset, out stationTextVector, out scaleParm);
 
-            DPoint3d textPoint2 = new DPoint3d(widthSegment.EndPoint.X + unitVector2.X, widthSegment.EndPoint.Y + unitVector2.Y, widthSegment.EndPoint.Z + unitVector2.Z);
+            DPoint3d textPoint2 = new DPoint3d(widthSegment.EndPoint.X + stationTextVector.X, widthSegment.EndPoint.Y + stationTextVector.Y, widthSegment.EndPoint.Z + stationTextVector.Z);
 
             string text1, text2;
 
@@ -305,7 +302,7 @@ namespace roadwidth
                 text1 = string.Format("{0:0.00}", Math.Round((widthSegment.LengthXY / Uor()), 2));
             }
 
-            text2 = "+" + string.Format("{0:0.00}", Math.Round((picket / Uor()), 2)); ;
+            text2 = "+" + string.Format("{0:0.00}", Math.Round((picket / Uor()), 2));
 
             LineElement lineElement = new LineElement(model, null, widthSegment);
 
@@ -314,16 +311,12 @@ namespace roadwidth
 
             DgnTextStyle textStyle1 = new DgnTextStyle("RoadWidth", file);
 
-            TextStyleProperty textStyleProperty1 = TextStyleProperty.Height;
-            TextStyleProperty textStyleProperty2 = TextStyleProperty.Width;
-            TextStyleProperty textStyleProperty3 = TextStyleProperty.JustificationType;
-
             textSize = textSize * Uor();
-            uint num = 8u;
+            uint widthTextJustification = 8u;
 
-            textStyle1.SetProperty(textStyleProperty1, textSize);
-            textStyle1.SetProperty(textStyleProperty2, textSize);
-            textStyle1.SetProperty(textStyleProperty3, num);
+            textStyle1.SetProperty(TextStyleProperty.Height, textSize);
+            textStyle1.SetProperty(TextStyleProperty.Width, textSize);
+            textStyle1.SetProperty(TextStyleProperty.JustificationType, widthTextJustification);
 
             TextBlock textBlock1 = new TextBlock(textStyle1, model);
 
@@ -336,22 +329,22 @@ namespace roadwidth
 
             textElement1.AddToModel();
 
-            Angle alx = planeNormal.AngleToXY(unitVector2);
-            uint num3;
+            Angle edgeSideAngle = planeNormal.AngleToXY(stationTextVector);
+            uint stationTextJustification;
 
-            if (alx.Degrees < 0)
+            if (edgeSideAngle.Degrees < 0)
             {
-                num3 = 1u;
+                stationTextJustification = 1u;
             }
             else
             {
-                num3 = 13u;
+                stationTextJustification = 13u;
             }
 
 
-            textStyle1.SetProperty(textStyleProperty1, textSize);
-            textStyle1.SetProperty(textStyleProperty2, textSize);
-            textStyle1.SetProperty(textStyleProperty3, num3);
+            textStyle1.SetProperty(TextStyleProperty.Height, textSize);
+            textStyle1.SetProperty(TextStyleProperty.Width, textSize);
+            textStyle1.SetProperty(TextStyleProperty.JustificationType, stationTextJustification);
 
             TextBlock textBlock2 = new TextBlock(textStyle1, model);
 

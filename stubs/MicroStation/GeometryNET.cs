@@ -102,7 +102,7 @@ namespace Bentley.GeometryNET
     {
         internal double[] M;
 
-        public DMatrix3d(double xx, double xy, double xz, double yx, double yy, double yz, double zx, double zy, double zz)
+        internal DMatrix3d(double xx, double xy, double xz, double yx, double yy, double yz, double zx, double zy, double zz)
         {
             M = new[] { xx, xy, xz, yx, yy, yz, zx, zy, zz };
         }
