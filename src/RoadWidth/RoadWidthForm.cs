@@ -16,15 +16,15 @@ namespace roadwidth
 
         private void button1_Click(object sender, EventArgs e)
         {
-            string s = (CultureInfo.CurrentCulture).NumberFormat.NumberDecimalSeparator;
+            string decimalSeparator = (CultureInfo.CurrentCulture).NumberFormat.NumberDecimalSeparator;
             
             if (textBox1.Text != string.Empty && textBox2.Text != string.Empty)
             {
 
-                textBox1.Text = textBox1.Text.Replace(",", s);
-                textBox1.Text = textBox1.Text.Replace(".", s);
-                textBox2.Text = textBox2.Text.Replace(",", s);
-                textBox2.Text = textBox2.Text.Replace(".", s);
+                textBox1.Text = textBox1.Text.Replace(",", decimalSeparator);
+                textBox1.Text = textBox1.Text.Replace(".", decimalSeparator);
+                textBox2.Text = textBox2.Text.Replace(",", decimalSeparator);
+                textBox2.Text = textBox2.Text.Replace(".", decimalSeparator);
                 
 
 
